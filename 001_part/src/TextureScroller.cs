@@ -1,5 +1,6 @@
 [global::System.Serializable]
 public partial class TextureScroller : global::UnityEngine.MonoBehaviour {
+    public float scrollSpeed;
     public TextureScroller() => scrollSpeed = 0.1f;
     /// <summary>
     /// Offset grows with total elapsed time rather than per-frame delta, so changing scrollSpeed at

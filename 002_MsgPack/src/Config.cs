@@ -75,11 +75,10 @@ public class Config
                 break;
             }
             readstring = readstring.Trim();
-            // A trimmed line shorter than three characters, a blank one included, stops reading,
-            // and all later lines are ignored.
+            // A trimmed line shorter than three characters, a blank one included, is skipped.
             if (readstring.Length < 3)
             {
-                break;
+                continue;
             }
 
             if (readstring.Substring(0, 1) == "#" || readstring.Substring(0, 1) == ";")

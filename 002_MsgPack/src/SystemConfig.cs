@@ -9,6 +9,7 @@ public class SystemConfig
     public static bool isUseLocalServer = false;
     public static bool isUsePush = false;
     public static bool isUseLocalHot = false;
+    public static string LocalHotPath = "http://192.168.0.12:8080/download/";
     public static string VersionCodeApp = "4.0.0.7";
     public static string VersionSource = "0";
     public static int BuildType = 1;
@@ -229,7 +230,7 @@ public class SystemConfig
         get
         {
             if (isUseLocalHot)
-                return "http://192.168.0.12:8080/download/";
+                return LocalHotPath;
 
             if (ServerVersion == null && Driver.isEditor())
             {

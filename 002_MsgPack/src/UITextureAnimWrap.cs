@@ -77,7 +77,7 @@ public class UITextureAnimWrap
 
 		// The field is found by name on every read.
 		object ret = classType.GetField("isAuto").GetValue(obj);
-		LuaScriptMgr.Push(L, (UnityEngine.Object)ret);
+		LuaScriptMgr.Push(L, ret);
 		return 1;
 	}
 
@@ -100,7 +100,7 @@ public class UITextureAnimWrap
         }
 
 		object ret = classType.GetField("TimeGap").GetValue(obj);
-		LuaScriptMgr.Push(L, (UnityEngine.Object)ret);
+		LuaScriptMgr.Push(L, ret);
 		return 1;
 	}
 
@@ -123,7 +123,7 @@ public class UITextureAnimWrap
         }
 
 		object ret = classType.GetField("countX").GetValue(obj);
-		LuaScriptMgr.Push(L, (UnityEngine.Object)ret);
+		LuaScriptMgr.Push(L, ret);
 		return 1;
 	}
 
@@ -146,7 +146,7 @@ public class UITextureAnimWrap
         }
 
 		object ret = classType.GetField("countY").GetValue(obj);
-		LuaScriptMgr.Push(L, (UnityEngine.Object)ret);
+		LuaScriptMgr.Push(L, ret);
 		return 1;
 	}
 
@@ -169,7 +169,7 @@ public class UITextureAnimWrap
         }
 
 		object ret = classType.GetField("loop").GetValue(obj);
-		LuaScriptMgr.Push(L, (UnityEngine.Object)ret);
+		LuaScriptMgr.Push(L, ret);
 		return 1;
 	}
 
@@ -192,7 +192,7 @@ public class UITextureAnimWrap
         }
 
 		object ret = classType.GetField("DestrySelf").GetValue(obj);
-		LuaScriptMgr.Push(L, (UnityEngine.Object)ret);
+		LuaScriptMgr.Push(L, ret);
 		return 1;
 	}
 

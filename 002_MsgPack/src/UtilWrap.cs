@@ -312,9 +312,8 @@ public class UtilWrap
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	static int GetPlayerIsPayFirst(IntPtr L)
 	{
-		// Always yields 2 without reading arguments or calling Util_Lua, so whatever Lua passes is
-		// ignored.
-		object o = 2;
+		// No argument count is checked, so whatever Lua passes is ignored.
+		object o = Util_Lua.GetPlayerIsPayFirst();
 		LuaScriptMgr.PushVarObject(L, o);
 		return 1;
 	}

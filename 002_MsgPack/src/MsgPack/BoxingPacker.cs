@@ -72,6 +72,7 @@ namespace MsgPack {
 
             var dict = o as System.Collections.IDictionary;
             if(dict != null) {
+                writer.WriteMapHeader(dict.Count);
                 // Entries are written as key then value, in the dictionary's enumeration order.
                 foreach(System.Collections.DictionaryEntry e in dict) {
                     Pack(writer, e.Key);
@@ -88,6 +89,7 @@ namespace MsgPack {
                 if(elemType.IsGenericType && elemType.GetGenericTypeDefinition().Equals(KeyValuePairDefinitionType)) {
                     PropertyInfo piKey = elemType.GetProperty("Key");
                     PropertyInfo piValue = elemType.GetProperty("Value");
+                    writer.WriteMapHeader(array.Length);
                     foreach(object item in array) {
                         Pack(writer, piKey.GetValue(item, null));
                         Pack(writer, piValue.GetValue(item, null));
@@ -95,6 +97,7 @@ namespace MsgPack {
                     return;
                 }
 
+                writer.WriteArrayHeader(array.Length);
                 foreach(object item in array) {
                     Pack(writer, item);
                 }

@@ -1,0 +1,161 @@
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The launcher on an Android device, BuildType 1, against the download site stand-in.</summary>
+public class LauncherDeviceTests : IClassFixture<Site>
+{
+    const string Hot = "https://downloads.example/hot/";
+    const string Lists = "nocache/AndroidVersion/";
+
+    static string Streamed(string key)
+    {
+        return Application.streamingAssetsPath + "/AssetsResources/" + key;
+    }
+
+    static string Line(string downPath, byte[] data, int code)
+    {
+        return ContentBuild.Line(downPath, data, code);
+    }
+
+    /// <summary>The version file with the server's id, and a file list at each list path.</summary>
+    static string Publish(string id, byte[] pack)
+    {
+        Site.Serve();
+        Site.Put(Lists + "Version_4.0.0.7.xml", "<Version><id>" + id + "</id><Now_HotPath>" + Hot + "</Now_HotPath><Exa_HotPath>https://downloads.example/exa/</Exa_HotPath><JumpInfo>A new version is out</JumpInfo></Version>");
+        string list = string.Join("\n",
+            Line("Pack/Pack1.pack?1", Site.Put("hot/Pack/Pack1.pack", pack), 1),
+            Line("TankDll.zip?1", File.ReadAllBytes(Streamed("TankDll.zip")), 1),
+            Line("TankUILayOut.zip?1", File.ReadAllBytes(Streamed("TankUILayOut.zip")), 1),
+            Line("DataBin/bin.pack?1", File.ReadAllBytes(Streamed("DataBin/bin.pack")), 1),
+            Line("lua/lua.pack?3", Site.Put("hot/lua/lua.pack", "-- lua pack 3"), 3),
+            Line("DataBin/item.bin?5", Site.Put("hot/DataBin/item.bin", "item"), 5));
+        Site.Put(Lists + "filelist_4.0.0.7.txt", list);
+        Site.Put(Lists + "Exfilelist.txt", Line("Pack/Pack1.pack?1", pack, 1) + "\n" + Line("Exam.bin", new byte[1], 1));
+        return list;
+    }
+
+    static bool Downloaded(string name)
+    {
+        return Launch.Log.Exists(m => m.Contains("DownLoadFile") && m.Contains(name));
+    }
+
+    [Fact]
+    public void NoNetworkShowsMessage2AndRetry()
+    {
+        Launch.Start(Launch.NewWork(), RuntimePlatform.Android, NetworkReachability.NotReachable);
+        Assert.True(Launch.Run(() => Launch.Info == Launch.Lang(2)));
+        Assert.True(Launch.RetryShown);
+    }
+
+    [Fact]
+    public void UnreachableSiteShowsMessage4AndRetry()
+    {
+        Site.Stop();
+        Launch.Start(Launch.NewWork(), RuntimePlatform.Android);
+        Assert.True(Launch.Run(() => Launch.Info == Launch.Lang(4)));
+        Assert.True(Launch.RetryShown);
+    }
+
+    [Fact]
+    public void ServerVersionPicksForceUpdateOrExamineMode()
+    {
+        Launch.Start(Launch.NewWork(), RuntimePlatform.Android);
+        Publish("4.0.0.8", Site.Pack(1));
+        Assert.True(Launch.Run(() => Launch.DialogShown));
+        Assert.Equal("A new version is out", Launch.Dialog);
+        Scene.Click("PanelOK/BtnOK");
+        Assert.Contains("OpenURL: https://play.google.com/store/apps/details?id=com.example.tankgame", Launch.Log);
+
+        Driver driver = Launch.Start(Launch.NewWork(), RuntimePlatform.Android);
+        Publish("4.0.0.6", Site.Pack(1));
+        Assert.True(Launch.Run(() => driver.netFileData != null));
+        Assert.True(driver.isUseExamine);
+        Assert.True(driver.netFileData.VerDic.ContainsKey("Exam.bin"));
+    }
+
+    [Fact]
+    public void UpdateDownloadsPack1AndWhatChangedThenLoadsTheScripts()
+    {
+        Launch.Start(Launch.NewWork(), RuntimePlatform.Android, NetworkReachability.ReachableViaCarrierDataNetwork);
+        byte[] pack = Site.Pack(1000);
+        string list = Publish("4.0.0.7", pack);
+        Assert.True(Launch.Run(() => Launch.DialogShown));
+        Assert.Equal("Insufficient storage space for device storage!", Launch.Dialog);
+        Scene.Click("PanelOK/BtnOK");
+        Assert.True(SystemConfig.AvailableSize > 0);
+        Scene.Click("Panel/WinBG/Button");
+        Assert.True(Launch.Run(() => Launch.DialogShown));
+        Assert.Equal(Launch.Lang(6).Replace("lens", "0.00MB"), Launch.Dialog);
+        Scene.Click("PanelOK/BtnOK");
+        Assert.True(Launch.Run(() => Launch.Started));
+
+        string folder = SystemConfig.ResourceFolder;
+        Assert.False(File.Exists(folder + "Pack/Pack1.pack"));
+        Assert.True(File.Exists(folder + "UI/Texture/General/GameCenter.assetbundle"));
+        Assert.Equal(ITools.Ins.GetMD5FromBytes(pack, true), PlayerPrefs.GetString("LocalPack1md5"));
+        Assert.Equal("-- lua pack 3", File.ReadAllText(folder + "lua/lua.pack"));
+        Assert.Equal("item", File.ReadAllText(folder + "DataBin/item.bin"));
+        Assert.False(Downloaded("TankDll") || Downloaded("bin.pack"));
+        Assert.Equal(list, File.ReadAllText(folder + "filelist.txt"));
+        Assert.Equal("5", SystemConfig.VersionSource);
+    }
+
+    [Fact]
+    public void LocalHotServerGivesBinAndLuaPacks()
+    {
+        Site.Serve();
+        Site.Put("localhot/DataBin/bin.pack", "local bin");
+        Site.Put("localhot/lua/lua.pack", "local lua");
+        Launch.Start(Launch.NewWork(), RuntimePlatform.WindowsEditor);
+        SystemConfig.isUseLocalHot = true;
+        SystemConfig.LocalHotPath = "http://127.0.0.1/localhot/";
+        Assert.True(Launch.Run(() => Launch.Started));
+
+        Assert.Equal("local bin", File.ReadAllText(SystemConfig.ResourceFolder + "DataBin/bin.pack"));
+        Assert.Equal("local lua", File.ReadAllText(SystemConfig.LuaPath + "lua.pack"));
+    }
+
+    [Fact]
+    public void RepairDownloadsWhatDiffersOrIsMissing()
+    {
+        Driver driver = Launch.Start(Launch.NewWork(), RuntimePlatform.WindowsEditor);
+        Assert.True(Launch.Run(() => Launch.Started));
+        Site.Serve();
+        Site.Put(Lists + "filelist_4.0.0.7.txt", string.Join("\n",
+            Line("TankDll.zip?1", File.ReadAllBytes(Streamed("TankDll.zip")), 1),
+            Line("lua/lua.pack?2", Site.Put("Android4.0.0.3/lua/lua.pack", "fixed"), 2),
+            Line("DataBin/new.bin?2", Site.Put("Android4.0.0.3/DataBin/new.bin", "new"), 2)));
+        bool over = false;
+        driver.StartCoroutine(driver.yieldFixSource(() => over = true));
+        Assert.True(Launch.Run(() => over));
+
+        Assert.Equal("fixed", File.ReadAllText(SystemConfig.LuaPath + "lua.pack"));
+        Assert.Equal("new", File.ReadAllText(SystemConfig.ResourceFolder + "DataBin/new.bin"));
+        Assert.DoesNotContain(Launch.Log, m => m.StartsWith("DownOK:") && m.Contains("TankDll"));
+    }
+
+    [Fact]
+    public void NetworkChangesDuringTheDownloadStopIt()
+    {
+        Launch.Start(Launch.NewWork(), RuntimePlatform.Android);
+        Publish("4.0.0.7", Site.Pack(64 << 20));
+        Assert.True(Launch.Run(() => Launch.DialogShown));
+        Scene.Click("PanelOK/BtnOK");
+        Scene.Click("Panel/WinBG/Button");
+        Assert.True(Launch.Run(() => Launch.Info == Launch.Lang(21) + "..."));
+
+        Application.internetReachability = NetworkReachability.ReachableViaCarrierDataNetwork;
+        Launch.Frames(30);
+        Assert.Equal(Launch.Lang(12), Launch.Info);
+        Assert.True(Launch.RetryShown);
+        Application.internetReachability = NetworkReachability.NotReachable;
+        Launch.Frames(30);
+        Assert.Equal(Launch.Lang(2), Launch.Info);
+        Assert.True(Launch.RetryShown);
+
+        Scene.RunUntil(() => false, 200);
+        Assert.False(File.Exists(SystemConfig.ResourceFolder + "Pack/Pack1.pack"));
+        Assert.Equal("0", PlayerPrefs.GetString("LocalPack1md5", "0"));
+    }
+}
