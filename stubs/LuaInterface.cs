@@ -290,7 +290,7 @@ return S, guard, lib";
         {
             Lua lua = Lua.FromIntPtr(L);
             object o;
-            if (lua.Type(index) != LuaType.UserData || lua.IsLightUserData(index)) return null;
+            if (lua.Type(index) != LuaType.UserData) return null;
             return objects.TryGetValue(Marshal.ReadInt32(lua.ToUserData(index)), out o) ? o : null;
         }
 
