@@ -13,25 +13,20 @@ public class LauncherDeviceTests : IClassFixture<Site>
         return Application.streamingAssetsPath + "/AssetsResources/" + key;
     }
 
-    static string Line(string downPath, byte[] data, int code)
-    {
-        return ContentBuild.Line(downPath, data, code);
-    }
-
     /// <summary>The version file with the server's id, and a file list at each list path.</summary>
     static string Publish(string id, byte[] pack)
     {
         Site.Serve();
         Site.Put(Lists + "Version_4.0.0.7.xml", "<Version><id>" + id + "</id><Now_HotPath>" + Hot + "</Now_HotPath><Exa_HotPath>https://downloads.example/exa/</Exa_HotPath><JumpInfo>A new version is out</JumpInfo></Version>");
         string list = string.Join("\n",
-            Line("Pack/Pack1.pack?1", Site.Put("hot/Pack/Pack1.pack", pack), 1),
-            Line("TankDll.zip?1", File.ReadAllBytes(Streamed("TankDll.zip")), 1),
-            Line("TankUILayOut.zip?1", File.ReadAllBytes(Streamed("TankUILayOut.zip")), 1),
-            Line("DataBin/bin.pack?1", File.ReadAllBytes(Streamed("DataBin/bin.pack")), 1),
-            Line("lua/lua.pack?3", Site.Put("hot/lua/lua.pack", "-- lua pack 3"), 3),
-            Line("DataBin/item.bin?5", Site.Put("hot/DataBin/item.bin", "item"), 5));
+            ContentBuild.Line("Pack/Pack1.pack?1", Site.Put("hot/Pack/Pack1.pack", pack), 1),
+            ContentBuild.Line("TankDll.zip?1", File.ReadAllBytes(Streamed("TankDll.zip")), 1),
+            ContentBuild.Line("TankUILayOut.zip?1", File.ReadAllBytes(Streamed("TankUILayOut.zip")), 1),
+            ContentBuild.Line("DataBin/bin.pack?1", File.ReadAllBytes(Streamed("DataBin/bin.pack")), 1),
+            ContentBuild.Line("lua/lua.pack?3", Site.Put("hot/lua/lua.pack", "-- lua pack 3"), 3),
+            ContentBuild.Line("DataBin/item.bin?5", Site.Put("hot/DataBin/item.bin", "item"), 5));
         Site.Put(Lists + "filelist_4.0.0.7.txt", list);
-        Site.Put(Lists + "Exfilelist.txt", Line("Pack/Pack1.pack?1", pack, 1) + "\n" + Line("Exam.bin", new byte[1], 1));
+        Site.Put(Lists + "Exfilelist.txt", ContentBuild.Line("Pack/Pack1.pack?1", pack, 1) + "\n" + ContentBuild.Line("Exam.bin", new byte[1], 1));
         return list;
     }
 
@@ -123,9 +118,9 @@ public class LauncherDeviceTests : IClassFixture<Site>
         Assert.True(Launch.Run(() => Launch.Started));
         Site.Serve();
         Site.Put(Lists + "filelist_4.0.0.7.txt", string.Join("\n",
-            Line("TankDll.zip?1", File.ReadAllBytes(Streamed("TankDll.zip")), 1),
-            Line("lua/lua.pack?2", Site.Put("Android4.0.0.3/lua/lua.pack", "fixed"), 2),
-            Line("DataBin/new.bin?2", Site.Put("Android4.0.0.3/DataBin/new.bin", "new"), 2)));
+            ContentBuild.Line("TankDll.zip?1", File.ReadAllBytes(Streamed("TankDll.zip")), 1),
+            ContentBuild.Line("lua/lua.pack?2", Site.Put("Android4.0.0.3/lua/lua.pack", "fixed"), 2),
+            ContentBuild.Line("DataBin/new.bin?2", Site.Put("Android4.0.0.3/DataBin/new.bin", "new"), 2)));
         bool over = false;
         driver.StartCoroutine(driver.yieldFixSource(() => over = true));
         Assert.True(Launch.Run(() => over));
