@@ -2,13 +2,14 @@
 // with the UI objects that Driver.Start and the F_* windows look up, no art, and a GameObject with Driver.
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 
 public static class Scene
 {
     /// <summary>
     /// A new start: an empty scene, the platform, and the engine's folders under work, with the
-    /// project's Resources under dataPath and the content in StreamingAssets.
+    /// project's Resources under dataPath and the content in StreamingAssets; on iOS, the game's scripts.
     /// </summary>
     public static void Prepare(string work, RuntimePlatform platform)
     {
@@ -22,6 +23,8 @@ public static class Scene
         foreach (string file in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "Resources")))
             File.Copy(file, Path.Combine(resources, Path.GetFileName(file)), true);
         ContentBuild.Write(Application.streamingAssetsPath);
+        // An iOS build has the game's scripts compiled into the player: LoadScript loads none there.
+        if (platform == RuntimePlatform.IPhonePlayer) Assembly.Load("TankUILayOut");
     }
 
     public static Driver Launcher()

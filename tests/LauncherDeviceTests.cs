@@ -2,11 +2,12 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The launcher on an Android device, BuildType 1, against the download site stand-in.</summary>
+/// <summary>The launcher on an Android or iOS device, BuildType 1, against the download site stand-in.</summary>
 public class LauncherDeviceTests : IClassFixture<Site>
 {
     const string Hot = "https://downloads.example/hot/";
     const string Lists = "nocache/AndroidVersion/";
+    const string IOSLists = "nocache/IOSVersion/";
 
     static string Streamed(string key)
     {
@@ -14,10 +15,10 @@ public class LauncherDeviceTests : IClassFixture<Site>
     }
 
     /// <summary>The version file with the server's id, and a file list at each list path.</summary>
-    static string Publish(string id, byte[] pack)
+    static string Publish(string id, byte[] pack, string lists = Lists)
     {
         Site.Serve();
-        Site.Put(Lists + "Version_4.0.0.7.xml", "<Version><id>" + id + "</id><Now_HotPath>" + Hot + "</Now_HotPath><Exa_HotPath>https://downloads.example/exa/</Exa_HotPath><JumpInfo>A new version is out</JumpInfo></Version>");
+        Site.Put(lists + "Version_4.0.0.7.xml", "<Version><id>" + id + "</id><Now_HotPath>" + Hot + "</Now_HotPath><Exa_HotPath>https://downloads.example/exa/</Exa_HotPath><AppId>123456</AppId><JumpInfo>A new version is out</JumpInfo></Version>");
         string list = string.Join("\n",
             ContentBuild.Line("Pack/Pack1.pack?1", Site.Put("hot/Pack/Pack1.pack", pack), 1),
             ContentBuild.Line("TankDll.zip?1", File.ReadAllBytes(Streamed("TankDll.zip")), 1),
@@ -25,7 +26,7 @@ public class LauncherDeviceTests : IClassFixture<Site>
             ContentBuild.Line("DataBin/bin.pack?1", File.ReadAllBytes(Streamed("DataBin/bin.pack")), 1),
             ContentBuild.Line("lua/lua.pack?3", Site.Put("hot/lua/lua.pack", "-- lua pack 3"), 3),
             ContentBuild.Line("DataBin/item.bin?5", Site.Put("hot/DataBin/item.bin", "item"), 5));
-        Site.Put(Lists + "filelist_4.0.0.7.txt", list);
+        Site.Put(lists + "filelist_4.0.0.7.txt", list);
         Site.Put(Lists + "Exfilelist.txt", ContentBuild.Line("Pack/Pack1.pack?1", pack, 1) + "\n" + ContentBuild.Line("Exam.bin", new byte[1], 1));
         return list;
     }
@@ -94,6 +95,27 @@ public class LauncherDeviceTests : IClassFixture<Site>
         Assert.False(Downloaded("TankDll") || Downloaded("bin.pack"));
         Assert.Equal(list, File.ReadAllText(folder + "filelist.txt"));
         Assert.Equal("5", SystemConfig.VersionSource);
+    }
+
+    [Fact]
+    public void IOSOpensTheAppStoreOrStartsTheScriptsInThePlayer()
+    {
+        Launch.Start(Launch.NewWork(), RuntimePlatform.IPhonePlayer);
+        Publish("4.0.0.8", Site.Pack(1), IOSLists);
+        Assert.True(Launch.Run(() => Launch.DialogShown));
+        Assert.Equal("A new version is out", Launch.Dialog);
+        Scene.Click("PanelOK/BtnOK");
+        Assert.Contains("OpenURL: https://itunes.apple.com/WebObjects/MZStore.woa/wa/viewSoftware?id=123456", Launch.Log);
+
+        Launch.Start(Launch.NewWork(), RuntimePlatform.IPhonePlayer);
+        Publish("4.0.0.7", Site.Pack(1), IOSLists);
+        Assert.True(Launch.Run(() => Launch.DialogShown));
+        Scene.Click("PanelOK/BtnOK");
+        Scene.Click("Panel/WinBG/Button");
+        Assert.True(Launch.Run(() => Launch.Started));
+        Assert.Equal("-- lua pack 3", File.ReadAllText(SystemConfig.LuaPath + "lua.pack"));
+        Assert.DoesNotContain(Launch.Log, m => m.Contains("Exception"));
+        Assert.Equal("GetItemByLua(7)", Driver.Instance.getUtilReflect("GetItemByLua", new object[] { 7 }));
     }
 
     [Fact]

@@ -455,7 +455,7 @@ public class Driver : MonoBehaviour
         else if (isIOS())
         {
             UIBG.SetInfo(GetLangF(7));
-            GlobalObj.AddComponent("SourceProcess");
+            AScript = GlobalObj.AddComponent("SourceProcess").GetType().Assembly;
         }
     }
 
