@@ -27,7 +27,7 @@ public class LauncherDeviceTests : IClassFixture<Site>
             ContentBuild.Line("lua/lua.pack?3", Site.Put("hot/lua/lua.pack", "-- lua pack 3"), 3),
             ContentBuild.Line("DataBin/item.bin?5", Site.Put("hot/DataBin/item.bin", "item"), 5));
         Site.Put(lists + "filelist_4.0.0.7.txt", list);
-        Site.Put(Lists + "Exfilelist.txt", ContentBuild.Line("Pack/Pack1.pack?1", pack, 1) + "\n" + ContentBuild.Line("Exam.bin", new byte[1], 1));
+        Site.Put(lists + "Exfilelist.txt", ContentBuild.Line("Pack/Pack1.pack?1", pack, 1) + "\n" + ContentBuild.Line("Exam.bin", new byte[1], 1));
         return list;
     }
 
