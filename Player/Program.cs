@@ -1,5 +1,6 @@
 // The host's part (stands in for the Unity player): `dotnet run --project Player [platform]` plays
-// the launcher scene in a work folder outside the repo and prints the info label and the log;
+// the launcher scene in a work folder outside the repo and prints the info label and the log; on a
+// device it prints the dialog and the retry button and clicks on a line typed on the console;
 // `dotnet run --project Player -- water` plays a water object and prints its texture offsets.
 using System;
 using System.IO;
@@ -16,8 +17,26 @@ static class Program
         Application.logMessageReceived += (message, stack, type) => started |= message == "SourceProcess started";
         Scene.Prepare(Path.Combine(Path.GetTempPath(), "launcher-player"), platform);
         Scene.Launcher();
-        Scene.RunUntil(() => started, 2000);
-        Console.WriteLine("Info label: " + UIRoot.list[0].transform.Find("Panel/WinBG/LabelInfo").GetComponent<UILabel>().text);
+        Transform ui = UIRoot.list[0].transform;
+        GameObject dialog = ui.Find("PanelOK").gameObject, retry = ui.Find("Panel/WinBG/Button").gameObject;
+        // On a device the player answers the dialog and the retry button: a line typed on the console.
+        while (Scene.RunUntil(() => started || dialog.activeSelf || retry.activeSelf, 2000) && !started)
+        {
+            if (dialog.activeSelf)
+            {
+                Console.WriteLine("Dialog: " + ui.Find("PanelOK/LabelInfo").GetComponent<UILabel>().text + " [OK/Cancel]");
+                string answer = Console.ReadLine();
+                if (answer == null) break;
+                Scene.Click(answer.Trim().ToLower() == "cancel" ? "PanelOK/BtnCancel" : "PanelOK/BtnOK");
+            }
+            else
+            {
+                Console.WriteLine("Info label: " + ui.Find("Panel/WinBG/LabelInfo").GetComponent<UILabel>().text + " [" + ui.Find("Panel/WinBG/Button/Label").GetComponent<UILabel>().text + "]");
+                if (Console.ReadLine() == null) break;
+                Scene.Click("Panel/WinBG/Button");
+            }
+        }
+        Console.WriteLine("Info label: " + ui.Find("Panel/WinBG/LabelInfo").GetComponent<UILabel>().text);
         return started ? 0 : 1;
     }
 
