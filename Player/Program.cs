@@ -19,6 +19,7 @@ static class Program
         Scene.Launcher();
         Transform ui = UIRoot.list[0].transform;
         GameObject dialog = ui.Find("PanelOK").gameObject, retry = ui.Find("Panel/WinBG/Button").gameObject;
+        UILabel info = ui.Find("Panel/WinBG/LabelInfo").GetComponent<UILabel>();
         // On a device the player answers the dialog and the retry button: a line typed on the console.
         while (Scene.RunUntil(() => started || dialog.activeSelf || retry.activeSelf, 2000) && !started)
         {
@@ -31,12 +32,12 @@ static class Program
             }
             else
             {
-                Console.WriteLine("Info label: " + ui.Find("Panel/WinBG/LabelInfo").GetComponent<UILabel>().text + " [" + ui.Find("Panel/WinBG/Button/Label").GetComponent<UILabel>().text + "]");
+                Console.WriteLine("Info label: " + info.text + " [" + ui.Find("Panel/WinBG/Button/Label").GetComponent<UILabel>().text + "]");
                 if (Console.ReadLine() == null) break;
                 Scene.Click("Panel/WinBG/Button");
             }
         }
-        Console.WriteLine("Info label: " + ui.Find("Panel/WinBG/LabelInfo").GetComponent<UILabel>().text);
+        Console.WriteLine("Info label: " + info.text);
         return started ? 0 : 1;
     }
 
