@@ -64,6 +64,7 @@ namespace BestHTTP
             this.callback = callback;
         }
 
+        public Uri Uri { get { return uri; } }
         public bool DisableCache { get; set; }
         public object Tag { get; set; }
         public OnDownloadProgressDelegate OnProgress { get; set; }

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -9,6 +10,8 @@ public class SourcesInfoTests
     [Fact]
     public void ListIsKeyedWithoutTheCode()
     {
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
         SourcesInfo info = new SourcesInfo("lua/main.lua?3," + Md5 + "tail,1.5,3\nDataBin/a.bin," + Md5 + ",2,1", true);
 
         VersionInfo main = info.VerDic["lua/main.lua"];
@@ -17,6 +20,7 @@ public class SourcesInfoTests
         Assert.Equal(1.5f, main.scale);
         Assert.Equal(3, main.Code);
         Assert.Equal("DataBin/a.bin", info.VerDic["DataBin/a.bin"].key);
+        CultureInfo.CurrentCulture = culture;
     }
 
     [Fact]

@@ -38,7 +38,7 @@ public class ConfigTests
 
         Assert.Equal("two", config.GetNode("SERVER"));
         Assert.Equal("80", config.GetNode("port"));
-        Assert.Equal("a", config.GetNode("name"));
+        Assert.Equal("a=b:c", config.GetNode("name"));
         Assert.Null(config.GetNode("first"));
         Assert.Null(config.GetNode("missing"));
     }

@@ -78,6 +78,7 @@ public class LauncherDeviceTests : IClassFixture<Site>
         string list = Publish("4.0.0.7", pack);
         Assert.True(Launch.Run(() => Launch.DialogShown));
         Assert.Equal("Insufficient storage space for device storage!", Launch.Dialog);
+        Assert.True(Launch.Run(() => Launch.Info == Launch.Lang(12)));
         Scene.Click("PanelOK/BtnOK");
         Assert.True(SystemConfig.AvailableSize > 0);
         Scene.Click("Panel/WinBG/Button");
@@ -95,6 +96,30 @@ public class LauncherDeviceTests : IClassFixture<Site>
         Assert.False(Downloaded("TankDll") || Downloaded("bin.pack"));
         Assert.Equal(list, File.ReadAllText(folder + "filelist.txt"));
         Assert.Equal("5", SystemConfig.VersionSource);
+    }
+
+    [Fact]
+    public void ErrorResponsesAreNotTakenForTheVersionTheListOrAFile()
+    {
+        Launch.Start(Launch.NewWork(), RuntimePlatform.Android);
+        string list = Publish("4.0.0.7", Site.Pack(1));
+        File.Delete(Path.Combine(Site.Folder, Lists + "Version_4.0.0.7.xml"));
+        Assert.True(Launch.Run(() => Launch.Info == Launch.Lang(4)));
+
+        Publish("4.0.0.7", Site.Pack(1));
+        File.Delete(Path.Combine(Site.Folder, Lists + "filelist_4.0.0.7.txt"));
+        File.Delete(Path.Combine(Site.Folder, "hot/DataBin/item.bin"));
+        Scene.Click("Panel/WinBG/Button");
+        Assert.True(Launch.Run(() => Launch.Log.FindAll(m => m == "U8SDK event 10003").Count > 1));
+        Site.Put(Lists + "filelist_4.0.0.7.txt", list);
+        Assert.True(Launch.Run(() => Launch.DialogShown));
+        Scene.Click("PanelOK/BtnOK");
+        Scene.Click("Panel/WinBG/Button");
+        Assert.True(Launch.Run(() => Launch.Log.FindAll(m => m.Contains("server sent an error")).Count > 1));
+        Assert.False(Launch.Started);
+        Site.Put("hot/DataBin/item.bin", "item");
+        Assert.True(Launch.Run(() => Launch.Started));
+        Assert.Equal("item", File.ReadAllText(SystemConfig.ResourceFolder + "DataBin/item.bin"));
     }
 
     [Fact]
@@ -174,5 +199,26 @@ public class LauncherDeviceTests : IClassFixture<Site>
         Scene.RunUntil(() => false, 200);
         Assert.False(File.Exists(SystemConfig.ResourceFolder + "Pack/Pack1.pack"));
         Assert.Equal("0", PlayerPrefs.GetString("LocalPack1md5", "0"));
+    }
+
+    [Fact]
+    public void MobileDataDuringTheFilesStopsTheUpdateUntilRetry()
+    {
+        Launch.Start(Launch.NewWork(), RuntimePlatform.Android);
+        Publish("4.0.0.7", Site.Pack(1));
+        Site.Put("hot/DataBin/item.bin", new byte[64 << 20]);
+        Assert.True(Launch.Run(() => Launch.DialogShown));
+        Scene.Click("PanelOK/BtnOK");
+        Scene.Click("Panel/WinBG/Button");
+        Assert.True(Launch.Run(() => Downloaded("item.bin")));
+
+        Application.internetReachability = NetworkReachability.ReachableViaCarrierDataNetwork;
+        Launch.Frames(30);
+        Assert.True(Launch.Run(() => Launch.Log.Exists(m => m.StartsWith("DataBin/item.bin?5>>"))));
+        Launch.Frames(10);
+        Assert.False(Launch.Started);
+        Assert.Equal(Launch.Lang(12), Launch.Info);
+        Scene.Click("Panel/WinBG/Button");
+        Assert.True(Launch.Run(() => Launch.Started));
     }
 }

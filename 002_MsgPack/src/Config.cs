@@ -97,8 +97,7 @@ public class Config
                 continue;
             }
 
-            // The line splits at every ':' and '=', and only the second piece is kept: "a=b:c"
-            // stores "b".
+            // The line splits at the first ':' or '=': "a=b:c" stores "b:c".
             lines[info[0].ToLower()] = info[1];
         }
 
@@ -121,7 +120,7 @@ public class Config
 
     private string[] splitNode(string line)
     {
-        return line.Split(new char[] { ':', '=' });
+        return line.Split(new char[] { ':', '=' }, 2);
     }
 
     #endregion

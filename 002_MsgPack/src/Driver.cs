@@ -44,6 +44,7 @@ public class Driver : MonoBehaviour
 
     private GameObject GlobalObj;
     public Assembly AScript;
+    IEnumerator updateRoutine;
 
     #region Man_MonoBehaviour
     int LastDownCount = 0;
@@ -124,7 +125,7 @@ public class Driver : MonoBehaviour
         U8SDKInterface.Instance.SetEvenLog(10001);
         CheckNewPack(() =>
         {
-            StartCoroutine(yieldCheckVersion());
+            StartCoroutine(updateRoutine = yieldCheckVersion());
         });
 
         string ulogPath = Application.persistentDataPath + "/ulog.txt";
@@ -197,7 +198,7 @@ public class Driver : MonoBehaviour
             request.Send();
             yield return StartCoroutine(request);
 
-            if (request.Response != null && !string.IsNullOrEmpty(request.Response.DataAsText))
+            if (request.Response != null && request.Response.IsSuccess && !string.IsNullOrEmpty(request.Response.DataAsText))
             {
                 string vers = request.Response.DataAsText;
                 Debug.Log(vers);
@@ -240,7 +241,7 @@ public class Driver : MonoBehaviour
                     listrequest.Send();
                     U8SDKInterface.Instance.SetEvenLog(10003);
                     yield return StartCoroutine(listrequest);
-                    if (listrequest.Response != null)
+                    if (listrequest.Response != null && listrequest.Response.IsSuccess)
                     {
                         netLists = listrequest.Response.DataAsText;
                     }
@@ -265,7 +266,7 @@ public class Driver : MonoBehaviour
                         UIOK.CheckUI(infos, () =>
                         {
                             SystemConfig.AvailableSize = U8SDKInterface.Instance.GetAvailableSize();
-                            StopCoroutine(yieldCheckVersion());
+                            StopCoroutine(updateRoutine);
                             PackManager.Instance.StopHttp();
                             UIBG.SetInfo(infos);
                             ShowReBT();
@@ -296,7 +297,7 @@ public class Driver : MonoBehaviour
                 }
                 CheckPackFirst( () => {
 
-                    StartCoroutine(UpdateSource(() =>
+                    StartCoroutine(updateRoutine = UpdateSource(() =>
                     {
                         isDownLoad = false;
                         LoadScript();
@@ -347,7 +348,7 @@ public class Driver : MonoBehaviour
                     });
             }, () =>
             {
-                StopCoroutine(yieldCheckVersion());
+                StopCoroutine(updateRoutine);
                 PackManager.Instance.StopHttp();
                 UIBG.SetInfo(GetLangF(2));
                 ShowReBT();
@@ -606,7 +607,7 @@ public class Driver : MonoBehaviour
                 UIOK.CheckUI(infos, () =>
                 {
                     SystemConfig.AvailableSize = U8SDKInterface.Instance.GetAvailableSize();
-                    StopCoroutine(yieldCheckVersion());
+                    StopCoroutine(updateRoutine);
                     PackManager.Instance.StopHttp();
                     UIBG.SetInfo(infos);
                     ShowReBT();
@@ -688,14 +689,14 @@ public class Driver : MonoBehaviour
             NetworkReachability Reachability = Application.internetReachability;
             if (Reachability == NetworkReachability.ReachableViaCarrierDataNetwork && LastNetState != NetworkReachability.ReachableViaCarrierDataNetwork)
             {
-                StopCoroutine(yieldCheckVersion());
+                StopCoroutine(updateRoutine);
                 string infos = GetLangF(12);
                 UIBG.SetInfo(infos);
                 ShowReBT();
             }
             else if (Reachability == NetworkReachability.NotReachable && LastNetState != NetworkReachability.NotReachable)
             {
-                StopCoroutine(yieldCheckVersion());
+                StopCoroutine(updateRoutine);
                 PackManager.Instance.StopHttp();
                 UIBG.SetInfo(GetLangF(2));
                 ShowReBT();
@@ -731,7 +732,7 @@ public class Driver : MonoBehaviour
             request.DisableCache = true;
             request.Send();
             yield return StartCoroutine(request);
-            if (request.Response != null)
+            if (request.Response != null && request.Response.IsSuccess)
             {
                 netLists = request.Response.DataAsText;
             }
@@ -866,6 +867,10 @@ public class Driver : MonoBehaviour
                 Debug.LogError("Processing the request Timed Out!");
                 break;
         }
+        if (req.State != HTTPRequestStates.Finished || !resp.IsSuccess)
+        {
+            DownFileHttp(req.Uri.ToString(), (string)req.Tag);
+        }
     }
     #endregion
 
@@ -906,6 +911,7 @@ public class Driver : MonoBehaviour
                                                        request.Response.Message,
                                                        request.Response.DataAsText));
                         Debug.LogWarning(status);
+                        state = HTTPRequestStates.Error;
                     }
                     break;
 
@@ -965,7 +971,7 @@ public class Driver : MonoBehaviour
     {
         UIBG.ShowBT(true, GetLangF(17), () =>
         {
-            StartCoroutine(yieldCheckVersion());
+            StartCoroutine(updateRoutine = yieldCheckVersion());
             UIBG.SetInfo(GetLangF(1) + "...");
             UIBG.ShowBT(false, string.Empty, null);
         });

@@ -39,7 +39,7 @@ public class SourcesInfo
             newInfo.downPath = lineInfo[0];
             // Keeps only the first 32 characters; anything after them is dropped.
             newInfo.md5 = lineInfo[1].Substring(0, 32);
-            newInfo.scale = float.Parse(lineInfo[2]);
+            newInfo.scale = float.Parse(lineInfo[2], System.Globalization.CultureInfo.InvariantCulture);
             newInfo.Code = int.Parse(lineInfo[3]);
             // A second line with the same key throws ArgumentException.
             VerDic.Add(newInfo.key, newInfo);

@@ -80,7 +80,7 @@ public class VersionManagerInfo
     /// </summary>
     private void AnlysServers_IOS(SecurityElement xml)
     {
-        foreach (SecurityElement sef in xml.Children)
+        foreach (SecurityElement sef in xml.Children ?? new System.Collections.ArrayList())
         {
             string Tag = sef.Tag;
             switch (Tag)
@@ -130,7 +130,7 @@ public class VersionManagerInfo
     /// </summary>
     private void AnlysServers_Android(SecurityElement xml)
     {
-        foreach (SecurityElement sef in xml.Children)
+        foreach (SecurityElement sef in xml.Children ?? new System.Collections.ArrayList())
         {
             string Tag = sef.Tag;
             switch (Tag)
