@@ -102,11 +102,12 @@ public class LauncherDeviceTests : IClassFixture<Site>
     public void ErrorResponsesAreNotTakenForTheVersionTheListOrAFile()
     {
         Launch.Start(Launch.NewWork(), RuntimePlatform.Android);
-        string list = Publish("4.0.0.7", Site.Pack(1));
+        byte[] pack = Site.Pack(1);
+        string list = Publish("4.0.0.7", pack);
         File.Delete(Path.Combine(Site.Folder, Lists + "Version_4.0.0.7.xml"));
         Assert.True(Launch.Run(() => Launch.Info == Launch.Lang(4)));
 
-        Publish("4.0.0.7", Site.Pack(1));
+        Publish("4.0.0.7", pack);
         File.Delete(Path.Combine(Site.Folder, Lists + "filelist_4.0.0.7.txt"));
         File.Delete(Path.Combine(Site.Folder, "hot/DataBin/item.bin"));
         Scene.Click("Panel/WinBG/Button");
