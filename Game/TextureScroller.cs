@@ -1,5 +1,7 @@
-[global::System.Serializable]
-public partial class TextureScroller : global::UnityEngine.MonoBehaviour {
+using UnityEngine;
+
+[System.Serializable]
+public partial class TextureScroller : MonoBehaviour {
     public float scrollSpeed;
     public TextureScroller() => scrollSpeed = 0.1f;
     /// <summary>
@@ -7,12 +9,12 @@ public partial class TextureScroller : global::UnityEngine.MonoBehaviour {
     /// runtime jumps the textures instead of smoothly accelerating.
     /// </summary>
     public virtual void Update() {
-        float offset = global::UnityEngine.Time.time * scrollSpeed;
-        global::UnityEngine.Material material = this.renderer.material;
-        material.SetTextureOffset("_MainTex", new global::UnityEngine.Vector2(offset * 0, offset * -1));
-        material.SetTextureOffset("_BumpMap", new global::UnityEngine.Vector2(offset * 0, offset * -1));
+        float offset = Time.time * scrollSpeed;
+        Material material = this.renderer.material;
+        material.SetTextureOffset("_MainTex", new Vector2(0, -offset));
+        material.SetTextureOffset("_BumpMap", new Vector2(0, -offset));
         // Foam moves opposite to colour and bump, e.g. offset 0.4 gives (0.1, 0.4) versus (0,
         // -0.4).
-        material.SetTextureOffset("_FoamTex", new global::UnityEngine.Vector2(offset / 4, offset * 1));
+        material.SetTextureOffset("_FoamTex", new Vector2(offset / 4, offset));
     }
 }
