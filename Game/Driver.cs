@@ -315,8 +315,8 @@ public class Driver : MonoBehaviour
         }
         if (isEditor() && netFileData == null)
         {
-            string localPatht = SystemConfig.ResourceFolder + "filelist.txt";
-            netFileData = new SourcesInfo(localPatht);
+            string localPath = SystemConfig.ResourceFolder + "filelist.txt";
+            netFileData = new SourcesInfo(localPath);
         }
     }
 
@@ -460,17 +460,17 @@ public class Driver : MonoBehaviour
         }
     }
 
-    Assembly getDllByName(string names) {
-        string zips = SystemConfig.ResourceFolder + names + ".zip";
-        string dlls = SystemConfig.ResourceFolder + names + ".dll";
-        LzmaManager.DecompressFileLZMA(zips, dlls);
+    Assembly getDllByName(string name) {
+        string zipPath = SystemConfig.ResourceFolder + name + ".zip";
+        string dllPath = SystemConfig.ResourceFolder + name + ".dll";
+        LzmaManager.DecompressFileLZMA(zipPath, dllPath);
         
-        byte[] FJdata = File.ReadAllBytes(dlls);
-        byte[] Adata = LzmaManager.Instance.DeCodeFile(FJdata);
+        byte[] fileData = File.ReadAllBytes(dllPath);
+        byte[] assemblyData = LzmaManager.Instance.DeCodeFile(fileData);
         
-        File.Delete(dlls);
+        File.Delete(dllPath);
 
-        return Assembly.Load(Adata);
+        return Assembly.Load(assemblyData);
     }
 
     public Type GetScriptsType(string script)
@@ -482,17 +482,17 @@ public class Driver : MonoBehaviour
     public void setUtilReflect(string method, object[] o)
     {
         Type p = AScript.GetType("UtilReflect");
-        object Actors = Activator.CreateInstance(p);
+        object instance = Activator.CreateInstance(p);
         MethodInfo m = p.GetMethod(method);
-        m.Invoke(Actors, o);
+        m.Invoke(instance, o);
     }
 
     public object getUtilReflect(string method, object[] o)
     {
         Type p = AScript.GetType("UtilReflect");
-        object Actors = Activator.CreateInstance(p);
+        object instance = Activator.CreateInstance(p);
         MethodInfo m = p.GetMethod(method);
-        object re = m.Invoke(Actors, o);
+        object re = m.Invoke(instance, o);
         return re;
     }
 
@@ -834,9 +834,9 @@ public class Driver : MonoBehaviour
             case HTTPRequestStates.Finished:
                 if (resp.IsSuccess)
                 {
-                    string outfle = (string)req.Tag;
-                    Debug.Log("DownOK:" + outfle);
-                    ITools.Ins.SaveBytes(outfle, resp.Data);
+                    string outfile = (string)req.Tag;
+                    Debug.Log("DownOK:" + outfile);
+                    ITools.Ins.SaveBytes(outfile, resp.Data);
                 }
                 else
                 {
