@@ -97,7 +97,6 @@ public class Driver : MonoBehaviour
         }
 
         //检测网络
-        NetworkReachability Reachabilitys = Application.internetReachability;
         InvokeRepeating("CheckNet", 0.5f, 0.5f);
 
         U8SDKCallback.InitCallback();
@@ -173,8 +172,8 @@ public class Driver : MonoBehaviour
         yield return new WaitForEndOfFrame();
         if (SystemConfig.isUseLocalHot)
         {
-            string dataPath = ("DataBin/bin.pack");
-            string luaPath = ("lua/lua.pack");
+            string dataPath = "DataBin/bin.pack";
+            string luaPath = "lua/lua.pack";
             yield return StartCoroutine(DownLoadFile(dataPath));
             yield return StartCoroutine(DownLoadFile(luaPath));
         }
@@ -443,7 +442,7 @@ public class Driver : MonoBehaviour
 
         if (isAndroid() || isPC())
         {
-            Assembly testDll = getDllByName("TankDll");
+            getDllByName("TankDll");
             AScript = getDllByName("TankUILayOut");
 
 
@@ -475,8 +474,7 @@ public class Driver : MonoBehaviour
 
     public Type GetScriptsType(string script)
     {
-        Type p = AScript.GetType(script);
-        return p;
+        return AScript.GetType(script);
     }
 
     public void setUtilReflect(string method, object[] o)
@@ -492,8 +490,7 @@ public class Driver : MonoBehaviour
         Type p = AScript.GetType("UtilReflect");
         object instance = Activator.CreateInstance(p);
         MethodInfo m = p.GetMethod(method);
-        object re = m.Invoke(instance, o);
-        return re;
+        return m.Invoke(instance, o);
     }
 
     #endregion
@@ -625,7 +622,7 @@ public class Driver : MonoBehaviour
             bool isCanDown = false;
             if (DownLen >= MaxDownLoadTip && !isCanDown)
             {
-                float dMB = (DownLen) / 1024f;
+                float dMB = DownLen / 1024f;
                 string alllens = dMB.ToString("0.00") + "MB";
                 string info = GetLangF(6).Replace("lens", alllens);
                 UIOK.CheckUI(info, () =>
@@ -656,7 +653,7 @@ public class Driver : MonoBehaviour
             string downPath = netFileData.VerDic[dkey].downPath;
             yield return StartCoroutine(DownLoadFile(downPath));
             isDown += netFileData.VerDic[dkey].scale;
-            float value = isDown / (float)DownLen;
+            float value = isDown / DownLen;
 
             string msg = GetLangF(11) + "...";
             if (DownLen >= 512)
@@ -794,7 +791,7 @@ public class Driver : MonoBehaviour
             if (dCount < nCount)
             {
 
-                value = 0.8f * dCount / (float)nCount;
+                value = 0.8f * dCount / nCount;
                 LastDownCount = NeedDownCount;
                 UIDownload.SetValue(value);
 
@@ -806,7 +803,7 @@ public class Driver : MonoBehaviour
             if (LastDownCount > 0)
             {
                 UIBG.SetInfo(GetLangF(15) + "...");
-                float value = 0.2f * (LastDownCount - NeedDownCount) / (float)LastDownCount + 0.8f;
+                float value = 0.2f * (LastDownCount - NeedDownCount) / LastDownCount + 0.8f;
                 UIDownload.SetValue(value);
             }
             yield return new WaitForEndOfFrame();
@@ -900,16 +897,16 @@ public class Driver : MonoBehaviour
                 case HTTPRequestStates.Finished:
                     if (request.Response.IsSuccess)
                     {
-                        status = ("Down OK:" + fileName);
+                        status = "Down OK:" + fileName;
                         Debug.Log(fileName + ">>" + (Time.realtimeSinceStartup - times));
                         ITools.Ins.SaveBytes(outfile, request.Response.Data);
                     }
                     else
                     {
-                        status = (string.Format("Request finished Successfully, but the server sent an error. Status Code: {0}-{1} Message: {2}",
+                        status = string.Format("Request finished Successfully, but the server sent an error. Status Code: {0}-{1} Message: {2}",
                                                        request.Response.StatusCode,
                                                        request.Response.Message,
-                                                       request.Response.DataAsText));
+                                                       request.Response.DataAsText);
                         Debug.LogWarning(status);
                         state = HTTPRequestStates.Error;
                     }
@@ -917,25 +914,25 @@ public class Driver : MonoBehaviour
 
                 // There was an error processing the request.
                 case HTTPRequestStates.Error:
-                    status = ("Request Finished with Error! " + (request.Exception != null ? (request.Exception.Message + "\n" + request.Exception.StackTrace) : "No Exception"));
+                    status = "Request Finished with Error! " + (request.Exception != null ? (request.Exception.Message + "\n" + request.Exception.StackTrace) : "No Exception");
                     Debug.LogError(status);
                     break;
 
                 // The request aborted, initiated by the user.
                 case HTTPRequestStates.Aborted:
-                    status = ("Request Aborted!");
+                    status = "Request Aborted!";
                     Debug.LogWarning(status);
                     break;
 
                 // Connecting to the server is timed out.
                 case HTTPRequestStates.ConnectionTimedOut:
-                    status = ("Connection Timed Out!");
+                    status = "Connection Timed Out!";
                     Debug.LogError(status);
                     break;
 
                 // The request didn't finished in the given time.
                 case HTTPRequestStates.TimedOut:
-                    status = ("Processing the request Timed Out!");
+                    status = "Processing the request Timed Out!";
                     Debug.LogError(status);
                     break;
             }
