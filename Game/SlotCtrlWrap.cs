@@ -115,7 +115,7 @@ public class SlotCtrlWrap
 		LuaScriptMgr.CheckArgsCount(L, 1);
 		object obj = LuaScriptMgr.GetUnityObjectSelf(L, 1, "SlotCtrl");
 		System.Reflection.MethodInfo func = SlotCtrlWrap.classType.GetMethod("InitData");
-		object o = func.Invoke(obj, null);
+		func.Invoke(obj, null);
 		
 		return 0;
 	}
@@ -129,7 +129,7 @@ public class SlotCtrlWrap
 		// The Lua state itself is passed, so SetAnimover reads its handler, the second argument,
 		// straight from the stack.
 		object[] objs = new object[]{L};
-		object o = func.Invoke(obj, objs);
+		func.Invoke(obj, objs);
 		
 		return 0;
 	}
@@ -149,7 +149,7 @@ public class SlotCtrlWrap
 			object obj = LuaScriptMgr.GetUnityObjectSelf(L, 1, "SlotCtrl");
 			System.Reflection.MethodInfo func = SlotCtrlWrap.classType.GetMethod("BeginMove", new Type[]{typeof(string)});
 			object[] objs = new object[]{objStr};
-			object o = func.Invoke(obj, objs);
+			func.Invoke(obj, objs);
 			
 			return 0;
 		}
@@ -160,7 +160,7 @@ public class SlotCtrlWrap
 			object obj = LuaScriptMgr.GetUnityObjectSelf(L, 1, "SlotCtrl");
 			System.Reflection.MethodInfo func = SlotCtrlWrap.classType.GetMethod("BeginMove", new Type[]{typeof(int)});
 			object[] objs = new object[]{objInt};
-			object o = func.Invoke(obj, objs);
+			func.Invoke(obj, objs);
 			
 			return 0;
 		}
@@ -175,7 +175,7 @@ public class SlotCtrlWrap
 		LuaScriptMgr.CheckArgsCount(L, 1);
 		object obj = LuaScriptMgr.GetUnityObjectSelf(L, 1, "SlotCtrl");
 		System.Reflection.MethodInfo func = SlotCtrlWrap.classType.GetMethod("ReleaseUI");
-		object o = func.Invoke(obj, null);
+		func.Invoke(obj, null);
 		
 		return 0;
 	}

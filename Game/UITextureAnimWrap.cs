@@ -57,8 +57,7 @@ public class UITextureAnimWrap
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	static int get_isAuto(IntPtr L)
 	{
-		object o = LuaScriptMgr.GetLuaObject(L, 1);
-		object obj = o;
+		object obj = LuaScriptMgr.GetLuaObject(L, 1);
 
         if (obj == null)
         {
@@ -84,8 +83,7 @@ public class UITextureAnimWrap
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	static int get_TimeGap(IntPtr L)
 	{
-		object o = LuaScriptMgr.GetLuaObject(L, 1);
-		object obj = o;
+		object obj = LuaScriptMgr.GetLuaObject(L, 1);
 
         if (obj == null)
         {
@@ -107,8 +105,7 @@ public class UITextureAnimWrap
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	static int get_countX(IntPtr L)
 	{
-		object o = LuaScriptMgr.GetLuaObject(L, 1);
-		object obj = o;
+		object obj = LuaScriptMgr.GetLuaObject(L, 1);
 
         if (obj == null)
         {
@@ -130,8 +127,7 @@ public class UITextureAnimWrap
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	static int get_countY(IntPtr L)
 	{
-		object o = LuaScriptMgr.GetLuaObject(L, 1);
-		object obj = o;
+		object obj = LuaScriptMgr.GetLuaObject(L, 1);
 
         if (obj == null)
         {
@@ -153,8 +149,7 @@ public class UITextureAnimWrap
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	static int get_loop(IntPtr L)
 	{
-		object o = LuaScriptMgr.GetLuaObject(L, 1);
-		object obj = o;
+		object obj = LuaScriptMgr.GetLuaObject(L, 1);
 
         if (obj == null)
         {
@@ -176,8 +171,7 @@ public class UITextureAnimWrap
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	static int get_DestrySelf(IntPtr L)
 	{
-		object o = LuaScriptMgr.GetLuaObject(L, 1);
-		object obj = o;
+		object obj = LuaScriptMgr.GetLuaObject(L, 1);
 
         if (obj == null)
         {
@@ -199,8 +193,7 @@ public class UITextureAnimWrap
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	static int set_isAuto(IntPtr L)
 	{
-		object o = LuaScriptMgr.GetLuaObject(L, 1);
-		object obj = o;
+		object obj = LuaScriptMgr.GetLuaObject(L, 1);
 
         if (obj == null)
         {
@@ -223,8 +216,7 @@ public class UITextureAnimWrap
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	static int set_TimeGap(IntPtr L)
 	{
-		object o = LuaScriptMgr.GetLuaObject(L, 1);
-		object obj = o;
+		object obj = LuaScriptMgr.GetLuaObject(L, 1);
 
         if (obj == null)
         {
@@ -246,8 +238,7 @@ public class UITextureAnimWrap
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	static int set_countX(IntPtr L)
 	{
-		object o = LuaScriptMgr.GetLuaObject(L, 1);
-		object obj = o;
+		object obj = LuaScriptMgr.GetLuaObject(L, 1);
 
         if (obj == null)
         {
@@ -270,8 +261,7 @@ public class UITextureAnimWrap
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	static int set_countY(IntPtr L)
 	{
-		object o = LuaScriptMgr.GetLuaObject(L, 1);
-		object obj = o;
+		object obj = LuaScriptMgr.GetLuaObject(L, 1);
 
         if (obj == null)
         {
@@ -292,8 +282,7 @@ public class UITextureAnimWrap
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	static int set_loop(IntPtr L)
 	{
-		object o = LuaScriptMgr.GetLuaObject(L, 1);
-		object obj = o;
+		object obj = LuaScriptMgr.GetLuaObject(L, 1);
 
         if (obj == null)
         {
@@ -314,8 +303,7 @@ public class UITextureAnimWrap
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	static int set_DestrySelf(IntPtr L)
 	{
-		object o = LuaScriptMgr.GetLuaObject(L, 1);
-		object obj = o;
+		object obj = LuaScriptMgr.GetLuaObject(L, 1);
 
         if (obj == null)
         {
@@ -342,7 +330,7 @@ public class UITextureAnimWrap
 		// Fails with a Lua error if the first argument is not a live UITextureAnim.
 		object obj = LuaScriptMgr.GetUnityObjectSelf(L, 1, "UITextureAnim");
 		System.Reflection.MethodInfo func = classType.GetMethod("InitData");
-		object o = func.Invoke(obj, null);
+		func.Invoke(obj, null);
 		return 0;
 	}
 
@@ -373,7 +361,7 @@ public class UITextureAnimWrap
 
 		System.Reflection.MethodInfo func0 = classType.GetMethod("PlayAnim");
 		object[] o = new object[]{ arg0 };
-		object res = func0.Invoke(obj, o);
+		func0.Invoke(obj, o);
 		return 0;
 	}
 

@@ -167,7 +167,7 @@ public class UtilWrap
 		LuaScriptMgr.CheckArgsCount(L, 2);
 		string arg0 = LuaScriptMgr.GetString(L, 1);
 		int arg1 = (int)LuaScriptMgr.GetNumber(L, 2);
-		int o = (int)Util_Lua.Prefs_GetInt(arg0, arg1);
+		int o = Util_Lua.Prefs_GetInt(arg0, arg1);
 		LuaScriptMgr.Push(L, o);
 		return 1;
 	}
@@ -177,7 +177,7 @@ public class UtilWrap
 		LuaScriptMgr.CheckArgsCount(L, 2);
 		string arg0 = LuaScriptMgr.GetString(L, 1);
 		string arg1 = LuaScriptMgr.GetString(L, 2);
-		string o = (string)Util_Lua.Prefs_GetString(arg0, arg1);
+		string o = Util_Lua.Prefs_GetString(arg0, arg1);
 		LuaScriptMgr.Push(L, o);
 		return 1;
 	}
