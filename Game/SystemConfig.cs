@@ -68,8 +68,7 @@ public class SystemConfig
     {
         get
         {
-            string path = Application.persistentDataPath + "/AssetsResources/" + VersionCodeApp + "/";
-            return path;
+            return Application.persistentDataPath + "/AssetsResources/" + VersionCodeApp + "/";
         }
     }
 
@@ -77,8 +76,7 @@ public class SystemConfig
     {
         get
         {
-            string path = Application.persistentDataPath + "/AssetsResources/" + VersionCodeApp + "/";
-            return path;
+            return Application.persistentDataPath + "/AssetsResources/" + VersionCodeApp + "/";
         }
     }
     
@@ -90,8 +88,7 @@ public class SystemConfig
     {
         get
         {
-            string path =  Application.dataPath + "/../AssetsResources/" + VersionCodeApp + "/";
-            return path;
+            return Application.dataPath + "/../AssetsResources/" + VersionCodeApp + "/";
         }
     }
 

@@ -193,7 +193,7 @@ namespace MsgPack {
                 case TypePrefixes.Raw16:
                 case TypePrefixes.Raw32:
                 case TypePrefixes.FixRaw: {
-                        CheckAvailable(strm, (long)reader.Length);
+                        CheckAvailable(strm, reader.Length);
                         byte[] a = new byte[reader.Length];
                         reader.ReadValueRaw(a, 0, a.Length);
                         return a;
@@ -204,7 +204,7 @@ namespace MsgPack {
                 case TypePrefixes.FixArray: {
                         // Each element takes at least one byte, so Length elements need at least
                         // Length bytes left.
-                        CheckAvailable(strm, (long)reader.Length);
+                        CheckAvailable(strm, reader.Length);
                         object[] a = new object[reader.Length];
                         for(int i = 0; i < a.Length; i++) {
                             a[i] = Unpack(reader, strm);
@@ -217,7 +217,7 @@ namespace MsgPack {
                 case TypePrefixes.FixMap: {
                         // Each entry has a key and a value of at least one byte each, so a FixMap
                         // of 3 entries needs at least 6 bytes left.
-                        CheckAvailable(strm, 2L * (long)reader.Length);
+                        CheckAvailable(strm, 2L * reader.Length);
                         IDictionary<object, object> dic = new Dictionary<object, object>((int)reader.Length);
               
                         int count = (int)reader.Length;
